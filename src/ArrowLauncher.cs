@@ -112,6 +112,7 @@ public class ArrowLauncher : MonoBehaviour
                 nearestPlayer = player;
             }
         }
+        distanceToPlayer = Mathf.Sqrt(sqrDistToPlayer);
         if (mTargetPlayer == false && mAngularVelocity > 0.0f)
         {
             transform.Rotate(0.0f, 0.0f, mAngularVelocity * Time.deltaTime);
@@ -148,8 +149,8 @@ public class ArrowLauncher : MonoBehaviour
 
                 if (mTargetPlayer)
                 {
-                    // distanceToPlayer still holds 1000 here, so this clamps it to the far bound
-                    // and precisionMult works out as 0.
+                    // Beyond the far bound the distance is clamped to it, so precisionMult works
+                    // out as 0.
                     distanceToPlayer = Mathf.Min(distanceToPlayer, mMinMaxDistancePrecision.y);
                     float precisionMult = 1;
 

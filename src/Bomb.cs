@@ -134,8 +134,7 @@ public class Bomb : MonoBehaviour
 
             if (Vector2.Distance(pos, transform.position) <= mDamageRadius)
             {
-                // Credits only the player passed to this call, not mPlayerDestroyThis.
-                enemy.loseLife(mDamage, player);
+                enemy.loseLife(mDamage, mPlayerDestroyThis);
             }
         }
         GameObject.Instantiate(mExplodeSound);

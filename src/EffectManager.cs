@@ -30,6 +30,7 @@ public class EffectManager : MonoBehaviour {
 	}
 
 	public void startZoomEffect(Vector3 position){
+		mZoomEffect.start (position);
 	}
 		
 	// Use this for initialization

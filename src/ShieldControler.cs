@@ -120,7 +120,7 @@ public class ShieldControler : MonoBehaviour
             bool playerWillFaceRight = isPlayerGoingRight;
             // Straight up or down gives no side, so the left stick decides facing.
             if (isPlayerGoingMiddle)
-                playerWillFaceRight = Input.GetAxis(InputHelper.GetAxisName(mPlayer.mControlerId, PadAxis.LEFT_STICK_X)) > 0;
+                playerWillFaceRight = Input.GetAxis(InputHelper.GetAxisName(mPlayer.mControlerId, PadAxis.H)) > 0;
             
             mPlayer.mDisplayContainer.setRightFacing(playerWillFaceRight);
             
