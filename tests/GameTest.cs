@@ -1,0 +1,57 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>Each test starts the program afresh: static fields back to their first values, the scene loaded.</summary>
+public abstract class GameTest
+{
+    protected readonly GameObject Main;
+
+    protected GameTest()
+    {
+        foreach (System.Type t in typeof(Player).Assembly.GetTypes()) t.TypeInitializer?.Invoke(null, null);
+        Scene.Load(1);
+        Main = GameObject.Find("MAIN");
+    }
+
+    /// <summary>Runs frames with the named buttons held and axes set ("p1H=-1"); the rest released.</summary>
+    protected static void Run(int frames, params string[] held)
+    {
+        var state = held.Select(h => h.Split('=')).ToDictionary(p => p[0], p => p.Length > 1 ? float.Parse(p[1], System.Globalization.CultureInfo.InvariantCulture) : 1f);
+        for (int i = 0; i < frames; i++)
+        {
+            Input.SetState(state);
+            Host.Frame();
+        }
+    }
+
+    protected static MojoGameManager.EGameState State => MojoGameManager.sGameManager.mGameState;
+
+    /// <summary>START on the pad, then lets the player land on the floor.</summary>
+    protected static Player Join(int pad, int settle = 30)
+    {
+        Run(1, $"p{pad}START");
+        Player p = PlayerManager.PLAYER_LIST.Last();
+        Run(settle);
+        return p;
+    }
+
+    /// <summary>No enemies and no bomb balloons, for tests of one rule.</summary>
+    protected void Quiet()
+    {
+        Main.GetComponent<EnemyLauncher>().enabled = false;
+        Main.GetComponent<BombDropperManager>().enabled = false;
+    }
+
+    /// <summary>An enemy's arrow: the arrow prefab fired the way ArrowLauncher fires it, without gravity.</summary>
+    protected static Projectile Shoot(Vector2 from, Vector2 dir, Player owner = null, float force = 10)
+    {
+        Projectile p = Object.Instantiate(Scene.sArrowWave.mProjectilePrefab, from, Quaternion.identity).GetComponent<Projectile>();
+        p.mOwner = owner;
+        p.Fire(from, dir, force, false);
+        p.mRB.gravityScale = 0;
+        return p;
+    }
+}
