@@ -147,8 +147,8 @@ public static class Scene
 
         // The level.
         Box<BoxCollider2D>(Obj("Floor", null, 0, -4.5f, "FLOOR"), 18, 1, false);
-        Box<BoxCollider2D>(Obj("PlatformLeft", null, -5, -1.5f, "FLOOR"), 3, 0.4f, false);
-        Box<BoxCollider2D>(Obj("PlatformRight", null, 5, -1.5f, "FLOOR"), 3, 0.4f, false);
+        Box<BoxCollider2D>(Obj("PlatformLeft", null, -4, -1, "FLOOR"), 3, 0.4f, false);
+        Box<BoxCollider2D>(Obj("PlatformRight", null, 4, -1, "FLOOR"), 3, 0.4f, false);
         Box<BoxCollider2D>(Obj("WallLeft", null, -9.5f, 0), 1, 12, false);
         Box<BoxCollider2D>(Obj("WallRight", null, 9.5f, 0), 1, 12, false);
         GameObject target = Obj("Target", null, 0, 3.5f, "TARGET_HITBOX");

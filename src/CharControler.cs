@@ -89,7 +89,7 @@ public class CharControler: MonoBehaviour
 		} else {
 
 			// Up on the stick never acts; only the downward value drives the fast fall below.
-			if (axisY < 0) {
+			if (axisY > 0) {
 				axisY = 0.0f;
 			}
 

@@ -1,17 +1,19 @@
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-/// <summary>Each test starts the program afresh: static fields back to their first values, the scene loaded.</summary>
+/// <summary>Each test starts the program afresh: the scene loaded, the statics that outlive it back to their first values.</summary>
 public abstract class GameTest
 {
     protected readonly GameObject Main;
 
     protected GameTest()
     {
-        foreach (System.Type t in typeof(Player).Assembly.GetTypes()) t.TypeInitializer?.Invoke(null, null);
+        typeof(BonusLifeManager).GetField("_sLastTimeBonusWasDropped", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, -50f);
+        HealthBar.sMaxScoreColorName = "xxx";
         Scene.Load(1);
         Main = GameObject.Find("MAIN");
     }
