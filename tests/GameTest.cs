@@ -47,12 +47,18 @@ public abstract class GameTest
         Main.GetComponent<BombDropperManager>().enabled = false;
     }
 
+    /// <summary>Runs frames until the condition holds, at most max.</summary>
+    protected static void RunUntil(System.Func<bool> done, int max = 3000)
+    {
+        for (int i = 0; i < max && !done(); i++) Run(1);
+    }
+
     /// <summary>An enemy's arrow: the arrow prefab fired the way ArrowLauncher fires it, without gravity.</summary>
-    protected static Projectile Shoot(Vector2 from, Vector2 dir, Player owner = null, float force = 10)
+    protected static Projectile Shoot(Vector2 from, Vector2 dir, Player owner = null, float force = 10, bool reflected = false)
     {
         Projectile p = Object.Instantiate(Scene.sArrowWave.mProjectilePrefab, from, Quaternion.identity).GetComponent<Projectile>();
         p.mOwner = owner;
-        p.Fire(from, dir, force, false);
+        p.Fire(from, dir, force, reflected);
         p.mRB.gravityScale = 0;
         return p;
     }
