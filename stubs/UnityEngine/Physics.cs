@@ -81,13 +81,14 @@ namespace UnityEngine
             foreach (var (c, rb) in colliders.Where(p => !p.c.isTrigger && Dynamic(p.rb)))
                 foreach (var (o, orb) in colliders.Where(p => !p.c.isTrigger && !Dynamic(p.rb)))
                     PushOut(c, rb, o);
+            var boxes = colliders.Select(p => p.c.Box()).ToArray();
             var now = new HashSet<(Collider2D, Collider2D)>();
             for (int i = 0; i < colliders.Count; i++)
                 for (int j = i + 1; j < colliders.Count; j++)
                 {
                     var (a, ra) = colliders[i];
                     var (b, rbb) = colliders[j];
-                    if ((ra == null && rbb == null) || ra == rbb || Overlap(a, b) < -Skin) continue;
+                    if ((ra == null && rbb == null) || ra == rbb || Depth(boxes[i], boxes[j]).Min() < -Skin) continue;
                     now.Add((a, b));
                     if (!sTouching.Contains((a, b))) Enter(a, ra, b, rbb);
                 }
@@ -95,19 +96,13 @@ namespace UnityEngine
             sTouching.UnionWith(now);
         }
 
-        /// <summary>How deep the two boxes overlap on the shallower axis; negative when apart.</summary>
-        static float Overlap(Collider2D a, Collider2D b) => Depth(a, b).Min();
-
-        static float[] Depth(Collider2D a, Collider2D b)
-        {
-            var (ca, ha) = a.Box();
-            var (cb, hb) = b.Box();
-            return new[] { ha.x + hb.x - Mathf.Abs(ca.x - cb.x), ha.y + hb.y - Mathf.Abs(ca.y - cb.y) };
-        }
+        /// <summary>How deep two boxes overlap on each axis; negative when apart.</summary>
+        static float[] Depth((Vector2 c, Vector2 h) a, (Vector2 c, Vector2 h) b) =>
+            new[] { a.h.x + b.h.x - Mathf.Abs(a.c.x - b.c.x), a.h.y + b.h.y - Mathf.Abs(a.c.y - b.c.y) };
 
         static void PushOut(Collider2D c, Rigidbody2D rb, Collider2D other)
         {
-            float[] d = Depth(c, other);
+            float[] d = Depth(c.Box(), other.Box());
             if (Mathf.Min(d[0], d[1]) < -Skin) return;
             rb.contacts.Add(other);
             if (d[0] <= 0 || d[1] <= 0) return;
