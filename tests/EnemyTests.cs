@@ -65,6 +65,26 @@ public class EnemyTests : GameTest
     }
 
     [Fact]
+    public void SpeedUpDrainsTheCooldownFasterForAWhile()
+    {
+        Quiet();
+        Player p = Join(1);
+        ArrowLauncher archer = Object.Instantiate(Launcher.mEnemyPrefab, p.transform.position + new Vector3(0, 2.5f, 0), Quaternion.identity).GetComponentInChildren<ArrowLauncher>();
+        archer.mMinDelayBetweenFire = archer.mMaxDelayBetweenFire = 1;
+        var shots = new System.Collections.Generic.HashSet<Projectile>();
+        int Shots(int frames)
+        {
+            shots.Clear();
+            for (int i = 0; i < frames; i++) { Run(1); shots.UnionWith(Projectile.PROJECTILE_POOL); }
+            return shots.Count;
+        }
+        Assert.InRange(Shots(100), 1, 3);
+        archer.SpeedUp(2);
+        Assert.InRange(Shots(100), 8, 11);
+        Assert.InRange(Shots(100), 1, 3);
+    }
+
+    [Fact]
     public void PlayerArrowsKillAnEnemyForAPointAndItFallsApart()
     {
         Main.GetComponent<BombDropperManager>().enabled = false;
@@ -85,13 +105,19 @@ public class EnemyTests : GameTest
         Run(15);
         Assert.True(enemy == null);
         Assert.Equal(1, p.mLifeControler.mNbPoints);
-        Assert.Single(Host.All<PointEffect>());
+        PointEffect popup = Host.All<PointEffect>().Single();
+        Assert.Equal(p.getColor().b, popup.RendererFOrColor.color.b);
+        float popupY = popup.transform.position.y;
+        Run(10);
+        Assert.True(popup.transform.position.y > popupY);
         Assert.Single(Host.All<BonusLifeManager>());
         Assert.Contains(waypoint, Launcher.mfreeWaypoints);
         Assert.Null(balloon.parent);
         Assert.True(balloon.localScale.x < 1);
         Assert.Null(ballista.parent);
         Assert.True(ballista.GetComponent<Rigidbody2D>().simulated);
+        Run(50);
+        Assert.True(popup == null);
         Run(100);
         Assert.True(balloon == null);
         Assert.True(ballista == null);

@@ -14,10 +14,20 @@ public class RoundTests : GameTest
         Run(10);
         Assert.Equal(MojoGameManager.EGameState.eGameNotStarted, State);
         Assert.Equal(0, Time.timeScale);
+        Text pressStart = GameObject.Find("PressStart").GetComponent<Text>();
+        Assert.True(pressStart.enabled);
+        Run(20);
+        Assert.False(pressStart.enabled);
 
-        Player blue = Join(1);
+        Run(1, "p1START");
+        Player blue = PlayerManager.PLAYER_LIST.Single();
         Assert.Equal(MojoGameManager.EGameState.eGameRunning, State);
-        Assert.True(GameObject.Find("PanelInGame").activeSelf);
+        Text score = blue.mLifeControler.mHealthBar.mTextScore;
+        Assert.InRange(pressStart.color.a, 0.01f, 0.99f);
+        Run(30);
+        Assert.False(GameObject.Find("Canvas").transform.GetComponentsInChildren<Blinker>().Any());
+        Assert.Equal(1, score.color.a);
+        Assert.Equal("Score: 0", score.text);
         Join(2);
         Assert.Equal(2, PlayerManager.PLAYER_LIST.Count);
         Assert.True(Scene.sTimeBar.size < 1);

@@ -86,6 +86,8 @@ public class ShieldTests : GameTest
         Run(1, "p1HR=1");
         Run(1, "p1HR=1");
         Assert.Equal(0.2f, Time.timeScale);
+        Assert.All(Host.All<AudioSource>(), sound => Assert.Contains(sound.clip, sound.GetComponent<SoundToPlay>().mClip));
+        Assert.True(Host.All<AudioSource>().Last().isPlaying);
         ExplosionShaderAwesome flash = p.GetComponentInChildren<ExplosionShaderAwesome>();
         Assert.True(flash.transform.localScale.x > 0);
         Run(10, "p1HR=1");
@@ -98,5 +100,7 @@ public class ShieldTests : GameTest
         Assert.Equal(1, Time.timeScale);
         Run(20, "p1HR=1");
         Assert.True(flash == null);
+        Run(20, "p1HR=1");
+        Assert.Empty(Host.All<AudioSource>());
     }
 }
