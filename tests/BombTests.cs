@@ -66,11 +66,8 @@ public class BombTests : GameTest
     [Fact]
     public void AShotBombSetsOffItsNeighbourWhoseKillIsCreditedToTheShooter()
     {
-        Manager.enabled = false;
         Player p = Join(1);
-        RunUntil(() => EnemyLifeController.LIST.Count == 1);
-        Main.GetComponent<EnemyLauncher>().enabled = false;
-        EnemyLifeController life = EnemyLifeController.LIST[0];
+        EnemyLifeController life = FirstEnemy();
         life.GetComponentInParent<PatrolBetweenTwoPoints>().SetPaused(true);
         life.transform.parent.position = new Vector3(4.5f, -3.5f, 0);
         life.GetComponentInChildren<ArrowLauncher>().enabled = false;

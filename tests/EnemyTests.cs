@@ -87,12 +87,9 @@ public class EnemyTests : GameTest
     [Fact]
     public void PlayerArrowsKillAnEnemyForAPointAndItFallsApart()
     {
-        Main.GetComponent<BombDropperManager>().enabled = false;
         Player p = Join(1);
-        RunUntil(() => Enemies.Length == 1);
-        Launcher.enabled = false;
+        EnemyLifeController enemy = FirstEnemy();
         Run(60);
-        EnemyLifeController enemy = Enemies[0];
         Transform balloon = enemy.GetComponentInChildren<Ballon>().transform;
         Transform ballista = enemy.GetComponentInChildren<Baliste>().transform;
         Transform waypoint = enemy.transform.parent.GetComponent<PatrolBetweenTwoPoints>().m_Waypoints[0];
@@ -126,12 +123,9 @@ public class EnemyTests : GameTest
     [Fact]
     public void AReflectedArrowDealsDoubleAndFliesOn()
     {
-        Main.GetComponent<BombDropperManager>().enabled = false;
         Player p = Join(1);
-        RunUntil(() => Enemies.Length == 1);
-        Launcher.enabled = false;
+        EnemyLifeController enemy = FirstEnemy();
         Run(60);
-        EnemyLifeController enemy = Enemies[0];
         enemy.mHPCur = 3;
         Projectile arrow = Shoot(enemy.transform.position - new Vector3(0, 2, 0), new Vector2(0, 1), p, 20, true);
         Run(10);

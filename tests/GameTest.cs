@@ -53,6 +53,27 @@ public abstract class GameTest
         for (int i = 0; i < max && !done(); i++) Run(1);
     }
 
+    /// <summary>The launcher's first enemy, with no more enemies or bomb balloons after it.</summary>
+    protected EnemyLifeController FirstEnemy()
+    {
+        Main.GetComponent<BombDropperManager>().enabled = false;
+        RunUntil(() => EnemyLifeController.LIST.Count == 1);
+        Main.GetComponent<EnemyLauncher>().enabled = false;
+        return EnemyLifeController.LIST[0];
+    }
+
+    /// <summary>The player raises the shield to the right, then count arrows come at it one by one.</summary>
+    protected static void ShootAtShield(Player p, int count)
+    {
+        string stick = $"p{p.mControlerId}HR=1";
+        Run(10, stick);
+        for (int i = 0; i < count; i++)
+        {
+            Shoot(p.transform.position + new Vector3(3, 0, 0), new Vector2(-1, 0));
+            Run(20, stick);
+        }
+    }
+
     /// <summary>An enemy's arrow: the arrow prefab fired the way ArrowLauncher fires it, without gravity.</summary>
     protected static Projectile Shoot(Vector2 from, Vector2 dir, Player owner = null, float force = 10, bool reflected = false)
     {

@@ -9,12 +9,7 @@ public class HookTests : GameTest
     {
         Quiet();
         Player p = Join(1);
-        Run(10, "p1HR=1");
-        for (int i = 0; i < 3; i++)
-        {
-            Shoot(p.transform.position + new Vector3(3, 0, 0), new Vector2(-1, 0));
-            Run(20, "p1HR=1");
-        }
+        ShootAtShield(p, 3);
         Assert.Empty(Projectile.PROJECTILE_ACTIVE_POOL);
         p.mShieldControler.launchOneProjectiles();
         Assert.Single(Projectile.PROJECTILE_ACTIVE_POOL);

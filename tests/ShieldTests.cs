@@ -46,12 +46,7 @@ public class ShieldTests : GameTest
     {
         Quiet();
         Player p = Join(1);
-        Run(10, "p1HR=1");
-        for (int i = 0; i < 6; i++)
-        {
-            Shoot(At(p) + new Vector2(3, 0), new Vector2(-1, 0));
-            Run(20, "p1HR=1");
-        }
+        ShootAtShield(p, 6);
         Assert.Equal(5, Projectile.PROJECTILE_POOL.Count);
         Assert.Equal(5, p.mLifeControler.mHPCur);
     }
