@@ -81,7 +81,7 @@ public static class Program
         {
             Vector3 pos = p.isPlayerDead() ? p.mDeadSprite.transform.position : p.transform.position;
             int held = Projectile.PROJECTILE_POOL.Count(a => a.mTrans.parent == p.mShieldControler.mProjectileContainer);
-            parts.Add($"P{p.mControlerId} {pos} hp={p.mLifeControler.mHPCur} score={p.mLifeControler.mNbPoints} {(p.isPlayerDead() ? "dead" : "alive")}"
+            parts.Add($"P{p.mControlerId} {pos} hp={p.mLifeControler.mHPCur} score={p.mLifeControler.mNbPoints} {(p.isPlayerDead() ? $"dead ({p.mLifeControler.mHealthBar.mTimeBeforeRez.text})" : "alive")}"
                 + (p.mTimeRemainingBeingStunned > 0 ? " stunned" : "") + (p.mShieldControler.mIsOut ? " shield" : "") + $" arrows={held}");
         }
         parts.Add($"enemies={EnemyLifeController.LIST.Count(e => !e.mIsDestroyed)} flying={Projectile.PROJECTILE_ACTIVE_POOL.Count} bombs={Host.All<Bomb>().Count} bonuses={Host.All<BonusLifeManager>().Count} cam={Scene.sCamera.orthographicSize:0.00} ts={Time.timeScale:0.00}");

@@ -175,7 +175,7 @@ public static class Scene
         main.AddComponent<MojoGameManager>();
         PlayerManager players = main.AddComponent<PlayerManager>();
         players.mPlayerPrefab = player;
-        players.mSpawnPoints = new[] { -6f, 6f, -2f, 2f }.Select(x => Obj("SpawnPoint", null, x, -3).transform);
+        players.mSpawnPoints = new[] { -6f, 6f, -2f, 2f }.Places(x => Obj("SpawnPoint", null, x, -3).transform);
         players.mMat = new[] { new Material(), new Material(), new Material(), new Material(), new Material() };
         players.PLAYERS_COLORS = new[] { Color.white, new Color(0.2f, 0.4f, 1), Color.red, Color.green, new Color(1, 0.9f, 0.1f) };
         players.PLAYERS_COLORS_NAME = new[] { "WHITE", "BLUE", "RED", "GREEN", "YELLOW" };
@@ -193,15 +193,15 @@ public static class Scene
         bombs.mCountInLine = 3;
         EnemyLauncher launcher = main.AddComponent<EnemyLauncher>();
         launcher.mEnemyPrefab = enemy;
-        launcher.mWayPoints = new[] { -6f, -2f, 2f, 6f }.Select(x => Obj("WayPoint", null, x, 2.5f).transform);
-        launcher.mMaxEnemies = 3;
+        launcher.mWayPoints = new[] { -6f, -2f, 2f, 6f }.Places(x => Obj("WayPoint", null, x, 2.5f).transform);
+        launcher.mMaxEnemies = 2;
         launcher.mMaxFireRateAtSpawnCount = 10;
-        launcher.mMaxFireRateAtStart = 0.4f;
-        launcher.mMaxFireRateAtEnd = 1;
+        launcher.mMaxFireRateAtStart = 0.25f;
+        launcher.mMaxFireRateAtEnd = 0.5f;
         main.AddComponent<EscapeToQuit>();
     }
 
-    static Transform[] Select(this float[] xs, System.Func<float, Transform> make)
+    static Transform[] Places(this float[] xs, System.Func<float, Transform> make)
     {
         var list = new Transform[xs.Length];
         for (int i = 0; i < xs.Length; i++) list[i] = make(xs[i]);
@@ -290,8 +290,8 @@ public static class Scene
         launcher.mProjectilePrefab = arrow;
         launcher.mAngularVelocity = 5;
         launcher.sMaxDistanceFire = 14;
-        launcher.mMaxDelayBetweenFire = 3;
-        launcher.mDelayToReachMaxFireDelay = 30;
+        launcher.mMaxDelayBetweenFire = 5;
+        launcher.mDelayToReachMaxFireDelay = 60;
         launcher.mAngryColor = Color.red;
         life.mOnDestroyed = new UnityEvent();
         life.mOnDestroyed.AddListener(balloon.Explode);

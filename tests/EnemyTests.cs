@@ -27,7 +27,7 @@ public class EnemyTests : GameTest
         RunUntil(() => Projectile.PROJECTILE_POOL.Count > 0, 100);
         Assert.Contains(Projectile.PROJECTILE_POOL, a => a.mOwner == null);
         Assert.True(enemy.GetComponentInChildren<Ballon>().GetColor().g < calm.g);
-        Assert.Equal(1 / 0.4f, archer.mMinDelayBetweenFire, 3);
+        Assert.Equal(1 / 0.25f, archer.mMinDelayBetweenFire, 3);
         Assert.True(Launcher.GetComponent<EnemyLauncher>().mfreeWaypoints.Count < 4);
     }
 
@@ -37,16 +37,16 @@ public class EnemyTests : GameTest
         Main.GetComponent<BombDropperManager>().enabled = false;
         Join(1);
         Run(500);
-        Assert.Equal(3, Enemies.Length);
-        Assert.Single(Launcher.mfreeWaypoints);
+        Assert.Equal(2, Enemies.Length);
+        Assert.Equal(2, Launcher.mfreeWaypoints.Count);
 
         Enemies[0].loseLife(2, null);
         Run(1);
-        Assert.Equal(2, Enemies.Length);
-        Assert.Equal(2, Launcher.mfreeWaypoints.Count);
+        Assert.Single(Enemies);
+        Assert.Equal(3, Launcher.mfreeWaypoints.Count);
         Assert.Equal(0, PlayerManager.PLAYER_LIST[0].mLifeControler.mNbPoints);
         Run(150);
-        Assert.Equal(3, Enemies.Length);
+        Assert.Equal(2, Enemies.Length);
     }
 
     [Fact]
