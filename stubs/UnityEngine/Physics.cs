@@ -29,7 +29,7 @@ namespace UnityEngine
 
         public void AddTorque(float torque, ForceMode2D mode = ForceMode2D.Force)
         {
-            angularVelocity += torque * Mathf.Rad2Deg * (mode == ForceMode2D.Force ? Time.fixedDeltaTime : 1) / mass;
+            angularVelocity += torque * (mode == ForceMode2D.Force ? Time.fixedDeltaTime : 1) / mass;
         }
 
         /// <summary>Fills list with the colliders touched in the last step; returns how many.</summary>

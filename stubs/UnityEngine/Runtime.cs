@@ -39,6 +39,7 @@ namespace UnityEngine
         static Dictionary<string, float> sNow = new Dictionary<string, float>(), sBefore = new Dictionary<string, float>();
 
         public static void SetState(Dictionary<string, float> state) { sBefore = sNow; sNow = new Dictionary<string, float>(state); }
+        internal static void Clear() { sBefore = new Dictionary<string, float>(); sNow = new Dictionary<string, float>(); }
 
         static bool Held(Dictionary<string, float> state, string name) => state.TryGetValue(name, out float v) && v != 0;
         public static float GetAxis(string name) => sNow.TryGetValue(name, out float v) ? v : 0;
