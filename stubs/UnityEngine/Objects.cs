@@ -238,7 +238,7 @@ namespace UnityEngine
         }
 
         public Vector3 lossyScale => mParent == null ? localScale : Vector3.Scale(mParent.lossyScale, localScale);
-        public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
+        public Vector3 eulerAngles => rotation.eulerAngles;
 
         /// <summary>Setting it turns the object about z so its x axis points along the value.</summary>
         public Vector3 right

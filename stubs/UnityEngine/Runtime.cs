@@ -55,7 +55,7 @@ namespace UnityEngine
         public static void Quit() { sQuitRequested = true; }
     }
 
-    public struct LayerMask { public int value; }
+    public struct LayerMask { }
 
     public class Sprite : Object { }
     public class AudioClip : Object { }
@@ -148,7 +148,7 @@ namespace UnityEngine.UI
     public class Text : Graphic { public string text = ""; }
     public class Image : Graphic { }
 
-    public struct ColorBlock { public Color normalColor, disabledColor; }
+    public struct ColorBlock { public Color disabledColor; }
 
     public class Scrollbar : Behaviour
     {
