@@ -40,15 +40,16 @@ public class LevelTests : GameTest
         Quiet();
         Player p = Join(1);
         Assert.True(BonusLifeManager.TryDropBonus(p.gameObject));
+        BonusLifeManager bonus = Host.All<BonusLifeManager>()[0];
+        Run(5);
+        Assert.True(bonus == null);
+        Assert.Equal(5, p.mLifeControler.mHPCur);
         int drops = Enumerable.Range(0, 200).Count(i => BonusLifeManager.TryDropBonus(Marker(new Vector3(-3, 0, 0))));
         Assert.InRange(drops, 20, 60);
         Run(1300);
         while (!BonusLifeManager.TryDropBonus(Marker(new Vector3(-3, 0, 0)))) { }
         Run(1260);
         Assert.True(BonusLifeManager.TryDropBonus(Marker(new Vector3(-3, 0, 0))));
-
-        Run(40);
-        Assert.Equal(5, p.mLifeControler.mHPCur);
     }
 
     [Fact]
