@@ -303,7 +303,7 @@ public static class Scene
     {
         GameObject root = Obj("BombDropper");
         BombDropper dropper = root.AddComponent<BombDropper>();
-        Box<BoxCollider2D>(root, 1, 4, true).offset = new Vector2(0, -1.5f);
+        Box<BoxCollider2D>(root, 0.4f, 4, true).offset = new Vector2(0, -1.5f);
         Sprite(root);
         GameObject bombObj = Obj("Bomb", root.transform, 0, -0.7f, "BOMB");
         Bomb bomb = bombObj.AddComponent<Bomb>();

@@ -21,7 +21,9 @@ public class BombTests : GameTest
         Assert.Contains(bomb, Manager.mBombInScene);
 
         Vector3 camera = Scene.sCamera.transform.position;
-        RunUntil(() => bomb == null);
+        RunUntil(() => bomb.transform.parent == null);
+        RunUntil(() => bomb == null, 100);
+        Assert.True(bomb == null);
         Assert.Equal(4, p.mLifeControler.mHPCur);
         Assert.DoesNotContain(bomb, Manager.mBombInScene);
         Run(1);
