@@ -102,11 +102,12 @@ namespace UnityEngine
 
         static void PushOut(Collider2D c, Rigidbody2D rb, Collider2D other)
         {
-            float[] d = Depth(c.Box(), other.Box());
+            var (box, otherBox) = (c.Box(), other.Box());
+            float[] d = Depth(box, otherBox);
             if (Mathf.Min(d[0], d[1]) < -Skin) return;
             rb.contacts.Add(other);
             if (d[0] <= 0 || d[1] <= 0) return;
-            Vector2 delta = c.Box().c - other.Box().c;
+            Vector2 delta = box.c - otherBox.c;
             if (d[0] < d[1])
             {
                 float sign = delta.x >= 0 ? 1 : -1;
