@@ -120,7 +120,7 @@ public static class Scene
         zoom.mDestSize = 4;
         zoom.mEffectDuration = 0.3f;
 
-        // The UI: one panel per game state, all active at load.
+        // The UI: one panel per game state, all active at load; the time bar outside them.
         Transform canvas = Obj("Canvas").transform;
         GameObject notInGame = Obj("PanelNotInGame", canvas);
         Blinker blinker = notInGame.AddComponent<Blinker>();
@@ -128,7 +128,7 @@ public static class Scene
         blinker.mImageToBLink = new Image[0];
         blinker.mBlinkDelay = 0.5f;
         GameObject inGame = Obj("PanelInGame", canvas);
-        sTimeBar = Obj("ScrollbarTimeInGame", inGame.transform).AddComponent<Scrollbar>();
+        sTimeBar = Obj("ScrollbarTimeInGame", canvas).AddComponent<Scrollbar>();
         var bars = new HealthBar[4];
         for (int i = 0; i < 4; i++)
         {

@@ -132,11 +132,6 @@ public class MojoGameManager : MonoBehaviour {
         mPanelInPause = GameObject.Find("PanelInPause");
         mPanelNotInGame = GameObject.Find("PanelNotInGame");
         mPanelGameOver = GameObject.Find("PanelGameOver");
-        GameObject timebarObj = GameObject.Find("ScrollbarTimeInGame");
-        if (timebarObj != null)
-        {
-            mScrollBarTimeRemainingInGame = timebarObj.GetComponent<Scrollbar>();
-        }
 
         // Panels must be active when GameObject.Find runs, then all are hidden so only the state's
         // panel shows.
@@ -144,6 +139,11 @@ public class MojoGameManager : MonoBehaviour {
         mPanelInPause.SetActive(false);
         mPanelNotInGame.SetActive(false);
         mPanelGameOver.SetActive(false);
+        GameObject timebarObj = GameObject.Find("ScrollbarTimeInGame");
+        if (timebarObj != null)
+        {
+            mScrollBarTimeRemainingInGame = timebarObj.GetComponent<Scrollbar>();
+        }
 
 
         // The singleton is assigned before the first state change, and the state change needs the

@@ -30,18 +30,26 @@ public class PlayerTests : GameTest
         Assert.True(p.GetComponent<Rigidbody2D>().velocity.y > 0);
         Run(60);
 
+        Rigidbody2D rb = p.GetComponent<Rigidbody2D>();
+        float cap = p.mCharControler.mSpeedMax;
         Run(60, "p1H=1");
         Assert.True(p.transform.position.x > start.x + 5);
-        Assert.Equal(p.mCharControler.mSpeedMax, p.GetComponent<Rigidbody2D>().velocity.x);
+        Assert.InRange(rb.velocity.x, cap - 0.5f, cap);
         Assert.Equal(1, p.mDisplayContainer.mDisplayParent.transform.localScale.x);
         Assert.True(p.mDisplayContainer.mSpriteWalk.enabled);
-        Run(30, "p1H=-1");
-        Assert.Equal(-p.mCharControler.mSpeedMax, p.GetComponent<Rigidbody2D>().velocity.x);
+
+        // Let go (or inside the dead zone), and with the shield up, the player comes to rest within a second.
+        Run(10, "p1H=0.3");
+        Assert.InRange(rb.velocity.x, 1, cap - 1);
+        Assert.Equal(1, p.mDisplayContainer.mDisplayParent.transform.localScale.x);
+        Run(40);
+        Assert.Equal(0, rb.velocity.x);
+        Run(65, "p1H=-1");
+        Assert.InRange(rb.velocity.x, -cap, 0.5f - cap);
         Assert.Equal(-1, p.mDisplayContainer.mDisplayParent.transform.localScale.x);
-        float speed = p.GetComponent<Rigidbody2D>().velocity.x;
-        Run(30, "p1H=0.3");
-        Assert.InRange(p.GetComponent<Rigidbody2D>().velocity.x, speed + 0.3f, speed + 1);
-        Assert.Equal(-1, p.mDisplayContainer.mDisplayParent.transform.localScale.x);
+        Run(50, "p1VR=1");
+        Assert.True(p.mShieldControler.mIsOut);
+        Assert.Equal(0, rb.velocity.x);
     }
 
     [Fact]

@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine: plain 2D physics. Bodies fall and move, colliders are axis-aligned
-// boxes, dynamic bodies are pushed out of solid colliders, and trigger and collision messages go
-// out when two colliders start to overlap.
+// boxes, dynamic bodies are pushed out of solid colliders and rub on those they rest on, and
+// trigger and collision messages go out when two colliders start to overlap.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -64,7 +64,7 @@ namespace UnityEngine
     public static class Physics2D
     {
         public static Vector2 gravity = new Vector2(0, -9.81f);
-        const float Skin = 0.001f;
+        const float Skin = 0.001f, Friction = 0.4f;
         internal static readonly HashSet<(Collider2D, Collider2D)> sTouching = new HashSet<(Collider2D, Collider2D)>();
 
         static bool Dynamic(Rigidbody2D rb) => rb != null && rb.simulated && !rb.isKinematic;
@@ -79,8 +79,15 @@ namespace UnityEngine
             }
             var colliders = Host.All<Collider2D>().Select(c => (c, rb: c.attachedRigidbody)).Where(p => p.c.enabled && (p.rb == null || p.rb.simulated)).ToList();
             foreach (var (c, rb) in colliders.Where(p => !p.c.isTrigger && Dynamic(p.rb)))
+            {
+                bool resting = false;
                 foreach (var (o, orb) in colliders.Where(p => !p.c.isTrigger && !Dynamic(p.rb)))
-                    PushOut(c, rb, o);
+                    resting |= PushOut(c, rb, o);
+                // Friction of two colliders with no physics material: a body resting on top of a
+                // solid collider loses horizontal speed, down to 0 and never past it.
+                float vx = rb.velocity.x, slow = Mathf.Min(Mathf.Abs(vx), Friction * -gravity.y * rb.gravityScale * dt);
+                if (resting) rb.velocity = new Vector2(vx - (vx > 0 ? slow : -slow), rb.velocity.y);
+            }
             var boxes = colliders.Select(p => p.c.Box()).ToArray();
             var now = new HashSet<(Collider2D, Collider2D)>();
             for (int i = 0; i < colliders.Count; i++)
@@ -100,13 +107,14 @@ namespace UnityEngine
         static float[] Depth((Vector2 c, Vector2 h) a, (Vector2 c, Vector2 h) b) =>
             new[] { a.h.x + b.h.x - Mathf.Abs(a.c.x - b.c.x), a.h.y + b.h.y - Mathf.Abs(a.c.y - b.c.y) };
 
-        static void PushOut(Collider2D c, Rigidbody2D rb, Collider2D other)
+        /// <summary>Pushes the body out of other; true when it rests on top of other.</summary>
+        static bool PushOut(Collider2D c, Rigidbody2D rb, Collider2D other)
         {
             var (box, otherBox) = (c.Box(), other.Box());
             float[] d = Depth(box, otherBox);
-            if (Mathf.Min(d[0], d[1]) < -Skin) return;
+            if (Mathf.Min(d[0], d[1]) < -Skin) return false;
             rb.contacts.Add(other);
-            if (d[0] <= 0 || d[1] <= 0) return;
+            if (d[0] <= 0 || d[1] <= 0) return false;
             Vector2 delta = box.c - otherBox.c;
             if (d[0] < d[1])
             {
@@ -119,7 +127,9 @@ namespace UnityEngine
                 float sign = delta.y >= 0 ? 1 : -1;
                 rb.position += new Vector2(0, d[1] * sign);
                 if (rb.velocity.y * sign < 0) rb.velocity = new Vector2(rb.velocity.x, 0);
+                return sign > 0;
             }
+            return false;
         }
 
         static void Enter(Collider2D a, Rigidbody2D ra, Collider2D b, Rigidbody2D rb)
