@@ -83,10 +83,11 @@ namespace UnityEngine
                 bool resting = false;
                 foreach (var (o, orb) in colliders.Where(p => !p.c.isTrigger && !Dynamic(p.rb)))
                     resting |= PushOut(c, rb, o);
+                if (!resting) continue;
                 // Friction of two colliders with no physics material: a body resting on top of a
                 // solid collider loses horizontal speed, down to 0 and never past it.
                 float vx = rb.velocity.x, slow = Mathf.Min(Mathf.Abs(vx), Friction * -gravity.y * rb.gravityScale * dt);
-                if (resting) rb.velocity = new Vector2(vx - (vx > 0 ? slow : -slow), rb.velocity.y);
+                rb.velocity = new Vector2(vx - (vx > 0 ? slow : -slow), rb.velocity.y);
             }
             var boxes = colliders.Select(p => p.c.Box()).ToArray();
             var now = new HashSet<(Collider2D, Collider2D)>();
