@@ -43,7 +43,7 @@ public class ArrowWave : MonoBehaviour
     {
         for (int i = 0; i < mTransforms.Length; i++)
         {
-            GameObject newBullet = GameObject.Instantiate(mProjectilePrefab, mTransforms[i].position, Quaternion.Euler(mTransforms[i].right));
+            GameObject newBullet = GameObject.Instantiate(mProjectilePrefab, mTransforms[i].position, mTransforms[i].rotation);
             newBullet.GetComponent<Projectile>().Fire(mTransforms[i].position, mTransforms[i].right, mForceMult, false);
         }
     }

@@ -14,7 +14,7 @@ public class Ballon : MonoBehaviour
 
     SpriteRenderer mSpriteRenderer;
 
-    void Start()
+    void Awake()
     {
         mRootParentLifeCtrl = transform.parent.GetComponent<EnemyLifeController>();
         mSpriteRenderer = GetComponent<SpriteRenderer>();

@@ -84,8 +84,10 @@ public class Bomb : MonoBehaviour
         {
             mPlayerDestroyThis = player;
         }
-        // Removal comes before the bomb scan so this bomb does not hit itself in the loop.
-        BombDropperManager.getInstance().mBombInScene.Remove(this);
+        // Removal comes before the bomb scan so this bomb does not hit itself in the loop; a bomb
+        // no longer listed has already exploded and waits for its destruction.
+        if (!BombDropperManager.getInstance().mBombInScene.Remove(this))
+            return;
         mDropper.notifyBombDropped();
         GameObject.Instantiate(mInstanciateOnExplode, transform.position, Quaternion.identity);
         GameObject.Instantiate(mInstanciateOnExplode2, transform.position, Quaternion.identity);

@@ -126,9 +126,9 @@ public class BombDropperManager : MonoBehaviour
         float lineDelayAdded = mLineDelay;
         if(mCurrentLv == 3)
         {
-            // Subtracting the negative default lengthens the spacing, e.g. 0.2 minus -0.1 gives
-            // 0.3 seconds.
-            lineDelayAdded = mLineDelay - mAddLineDelayLv3;
+            // Adding the negative default shortens the spacing, e.g. 0.2 plus -0.1 gives
+            // 0.1 seconds.
+            lineDelayAdded = mLineDelay + mAddLineDelayLv3;
         }
         for (int i = 0; i < count; ++i)
         {

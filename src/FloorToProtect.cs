@@ -3,7 +3,7 @@ using UnityEngine.UI;
 public class FloorToProtect : MonoBehaviour {
 	private int mMaxHp = 10;
 	private int mCurHp;
-	private HealthBar mHealthBar;
+	public HealthBar mHealthBar;
 
 	void Awake(){
 		mCurHp = mMaxHp;

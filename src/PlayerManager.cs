@@ -23,9 +23,8 @@ public class PlayerManager : MonoBehaviour {
 
 	public Material getMaterialForPlayer(Player p)
 	{
-		// Indexed by join order, while spawning uses the pad number for the material, so these can
-		// differ.
-		return mMat[p.mId];
+		// Indexed by pad number, as spawning picks the material.
+		return mMat[p.mControlerId];
 	}
 
 	void Awake() {

@@ -73,7 +73,6 @@ public class ShieldControler : MonoBehaviour
             mBrokenTimeRemaining -= Time.deltaTime;
             if (mBrokenTimeRemaining <= 0)
                 RepairShield();
-            return;
         }
 
         // Axis names are built from the controller id, e.g. id 1 reads "p1HR" and "p1VR".
@@ -82,8 +81,8 @@ public class ShieldControler : MonoBehaviour
         float sum = Mathf.Abs(inputX) + Mathf.Abs(inputY);
 
         // The dead zone tests |x|+|y|, so a diagonal reaches it with smaller per-axis values than
-        // a straight push.
-        if (sum >= mDeadZone)
+        // a straight push. A broken shield stays down, but arrows still reach the player below.
+        if (!mIsBroken && sum >= mDeadZone)
         {
             if (!mIsOut)
                 setShieldOut(true);
@@ -321,6 +320,7 @@ public class ShieldControler : MonoBehaviour
             proj.destroy();
         }
         mCatchedProj.Clear();
+        mOffShieldArrows.update(0);
 
         mIsBroken = true;
         mBrokenTimeRemaining = mShieldBreakTime;

@@ -62,7 +62,7 @@ public class BombTests : GameTest
         }
         Assert.Equal(new[] { 1, 1, 3, 7, 7 }, counts);
         Assert.Equal(new[] { 0f, 0.2f, 0.4f }, seen.Skip(2).Take(3).Select(d => (float)System.Math.Round(d.mStartDelay, 2)));
-        Assert.Equal(1.8f, seen[11].mStartDelay, 2);
+        Assert.Equal(0.6f, seen[11].mStartDelay, 2);
     }
 
     [Fact]

@@ -11,6 +11,9 @@ public class EnemyTests : GameTest
     public void ArchersComeToTheirWaypointsAimAtThePlayerAndFire()
     {
         Main.GetComponent<BombDropperManager>().enabled = false;
+        // The balloon last among its siblings: the launcher starts before it.
+        Transform ballon = Launcher.mEnemyPrefab.GetComponentInChildren<Ballon>().transform;
+        ballon.SetParent(ballon.parent);
         Player p = Join(1);
         RunUntil(() => Enemies.Length == 1);
         EnemyLifeController enemy = Enemies[0];

@@ -18,8 +18,10 @@ public class HookTests : GameTest
         Run(1, "p1HR=1");
         Assert.Single(Projectile.PROJECTILE_POOL);
         Assert.False(p.mShieldControler.mIsOut);
+        Shoot(p.transform.position + new Vector3(2, 0, 0), new Vector2(-1, 0));
         Run(40, "p1HR=1");
         Assert.False(p.mShieldControler.mIsOut);
+        Assert.Equal(4, p.mLifeControler.mHPCur);
         Run(20, "p1HR=1");
         Assert.True(p.mShieldControler.mIsOut);
     }
