@@ -110,11 +110,11 @@ public class BombDropperManager : MonoBehaviour
 
     public void SpawnBomb(int count)
     {
-        Transform mSelectedSpawn = mSpawnPoint[Random.Range(0, mSpawnPoint.Length)];
+        Transform selectedSpawn = mSpawnPoint[Random.Range(0, mSpawnPoint.Length)];
 
         Vector2 dir;
         // Spawns right of x=0 travel left and the rest travel right, so balloons cross the screen.
-        if (mSelectedSpawn.transform.position.x > 0)
+        if (selectedSpawn.transform.position.x > 0)
         {
             dir = new Vector2(-1, 0);
         }
@@ -133,12 +133,12 @@ public class BombDropperManager : MonoBehaviour
         for (int i = 0; i < count; ++i)
         {
             Transform balon = GameObject.Instantiate(mBaloonStuff);
-            GameObject newStuff = GameObject.Instantiate(mBombDropperPrefab, mSelectedSpawn.transform.position, Quaternion.identity);
+            GameObject newDropper = GameObject.Instantiate(mBombDropperPrefab, selectedSpawn.transform.position, Quaternion.identity);
 
             // Each balloon in a line starts i times the spacing later, so they follow one another
             // from the same point.
-            newStuff.GetComponent<BombDropper>().Spawn(mSelectedSpawn.transform.position, dir, i * lineDelayAdded);
-            newStuff.transform.SetParent(balon);
+            newDropper.GetComponent<BombDropper>().Spawn(selectedSpawn.transform.position, dir, i * lineDelayAdded);
+            newDropper.transform.SetParent(balon);
         }
         // The timer resets after spawning, using the level just decided.
         resetTimer();

@@ -34,12 +34,12 @@ public class LifeControler : MonoBehaviour
 				// translucent, then from translucent to the player color.
 				float ratio =  (mDelayInvulnerability/0.1875f);
 				ratio = ratio % 1;
-				Color col1= Color.white;
-				col1.a=0.3f;
+				Color translucentWhite= Color.white;
+				translucentWhite.a=0.3f;
 				if (ratio > 0.5f) {
-					mPlayer.mDisplayContainer.SetMainColor (Color.Lerp (col1, Color.white, (ratio-0.5f) * 2f));
+					mPlayer.mDisplayContainer.SetMainColor (Color.Lerp (translucentWhite, Color.white, (ratio-0.5f) * 2f));
 				} else {
-					mPlayer.mDisplayContainer.SetMainColor (Color.Lerp (mPlayer.getColor(), col1, ratio *2f));
+					mPlayer.mDisplayContainer.SetMainColor (Color.Lerp (mPlayer.getColor(), translucentWhite, ratio *2f));
 				}
 			}
 		}

@@ -122,7 +122,7 @@ public class MojoGameManager : MonoBehaviour {
     /// Real time between frames, measured by hand because Time.deltaTime is zero while timeScale is
     /// zero and fades must still run.
     /// </summary>
-    private float _sDeltaTime;
+    private float _mRealDeltaTime;
     private float _PreviousTimeSinceStartup;
 
     public float mGameTimeLeft = 0;
@@ -172,7 +172,7 @@ public class MojoGameManager : MonoBehaviour {
             return null;
     }
 
-    private void applyAllAlphaInGameObj(GameObject root, float alpa)
+    private void applyAllAlphaInGameObj(GameObject root, float alpha)
     {
         if (root == null)
             return;
@@ -183,7 +183,7 @@ public class MojoGameManager : MonoBehaviour {
             foreach (Text txt in tabTexts)
             {
                 Color col = txt.color;
-                col.a = alpa;
+                col.a = alpha;
                 txt.color = col;
             }
         }
@@ -198,11 +198,11 @@ public class MojoGameManager : MonoBehaviour {
                 // fully shown.
                 if (img.gameObject.tag == "NOTOUCHALPHA")
                 {
-                    col.a = (0.5f * alpa);
+                    col.a = (0.5f * alpha);
                 }
                 else
                 {
-                    col.a = alpa;
+                    col.a = alpha;
                 }
                 img.color = col;
             }
@@ -218,7 +218,7 @@ public class MojoGameManager : MonoBehaviour {
             GameObject srcObj = getGameObjFromState(_mOldGameState);
             GameObject dstObj = getGameObjFromState(_mGameState);
 
-            _mTimeToFadeState -= _sDeltaTime;
+            _mTimeToFadeState -= _mRealDeltaTime;
             float blend = _mTimeToFadeState / TIME_TO_FADE_UI;
             // Once time runs out the old panel is turned off and the new one set fully opaque, so
             // rounding never leaves it partly faded.
@@ -242,9 +242,9 @@ public class MojoGameManager : MonoBehaviour {
     {
         float realtime = Time.realtimeSinceStartup;
         if (_PreviousTimeSinceStartup > 0)
-            _sDeltaTime = realtime - _PreviousTimeSinceStartup;
+            _mRealDeltaTime = realtime - _PreviousTimeSinceStartup;
         else
-            _sDeltaTime = 1f;
+            _mRealDeltaTime = 1f;
         _PreviousTimeSinceStartup = realtime;
 
         if (_mTimeToFadeState > 0)

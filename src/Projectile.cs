@@ -229,10 +229,10 @@ public class Projectile : MonoBehaviour
         bool isOwner = p == mOwner;
         // The shooter is immune to its own arrow for one second after firing so it does not hit
         // itself at launch.
-        bool isLastHitSinceTooClose = (Time.time - mLastTimeFired) < mTimeNotAffectingLauncher;
+        bool isFiredTooRecently = (Time.time - mLastTimeFired) < mTimeNotAffectingLauncher;
         if (isOwner)
         {
-            if (isLastHitSinceTooClose)
+            if (isFiredTooRecently)
                 return false;
         }
         

@@ -184,10 +184,9 @@ public class ShieldControler : MonoBehaviour
         if (projectileList[index].mOwner == mPlayer && projectileList[index].isReflected())
             return true;
 
-        Vector2 shieldPos = projectileList[index].mTrans.position;
-        // Despite its name, shieldPos is the arrow's position; the distance is from the player's
-        // position.
-        float dist = Vector2.Distance(_curPos, shieldPos);
+        Vector2 projPos = projectileList[index].mTrans.position;
+        // The distance is from the player's position, not the shield's.
+        float dist = Vector2.Distance(_curPos, projPos);
         bool deflectedOrCatched = false;
         bool reflectableArrow = (dist <= mReflectMaxDist);
         bool catchableArrow = (dist <= mShieldCatchDistMax && dist >= mShieldCatchDistMin);
@@ -195,7 +194,7 @@ public class ShieldControler : MonoBehaviour
 
         if (reflectableArrow || catchableArrow)
         {
-            Vector2 dir = shieldPos - _curPos;
+            Vector2 dir = projPos - _curPos;
             float angleAround = Mathf.Atan2(dir.y, dir.x) * Mathf.Rad2Deg;
             float angle = Mathf.DeltaAngle(mCurShieldAngle, angleAround);
             // The arrow must lie within mShieldCatchAngle of the shield direction, DeltaAngle
