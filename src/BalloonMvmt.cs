@@ -26,8 +26,6 @@ public class BalloonMvmt : MonoBehaviour
     {
         mPosX = mPosxAmp * Mathf.Sin(Time.time * mFrequencyX);
         mPosY = mPosyAmp * Mathf.Sin(Time.time * mFrequencyY);
-        Vector3 pos = transform.position;
-
         // Offsets relative to the parent, letting the parent carry the drift while this adds the
         // bob.
         transform.localPosition = new Vector3(mPosX, mPosY, 0);

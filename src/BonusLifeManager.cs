@@ -20,7 +20,7 @@ public class BonusLifeManager : MonoBehaviour
     {
         // Drops always when 25 seconds have passed since the last drop, otherwise with a 20
         // percent chance; starting at -50 lets the first call drop.
-        if (Time.fixedTime - _sLastTimeBonusWasDropped > 25f || Random.value < +.2f)
+        if (Time.fixedTime - _sLastTimeBonusWasDropped > 25f || Random.value < 0.2f)
         {
             _sLastTimeBonusWasDropped = Time.fixedTime;
 

@@ -207,16 +207,15 @@ public class CharControler: MonoBehaviour
 		mJumpButtonReleasedSinceJump = false;
 		mTimeJumpStarted = Time.time;
 		setCanJump( false);
-		float jumpSpeed = mJumpForce;
 		// Only vertical speed is set, so horizontal momentum is kept through a jump.
-		mRB.velocity = new Vector2 (mRB.velocity.x, jumpSpeed);
+		mRB.velocity = new Vector2 (mRB.velocity.x, mJumpForce);
 		mCurrentJumpCount++;
 		mLastJumpTime = Time.time;
 		Instantiate (mJumpSoundPrefab, null);
 	}
 
 	public void setCanJump(bool canJump){
-		mCanJump = canJump != false;
+		mCanJump = canJump;
 	}
 
 	/// <summary>

@@ -20,13 +20,13 @@ public class EffectManager : MonoBehaviour {
 	}
 
 	public void instanciatePointEffect(Vector3 position, Color color){
-		PointEffect pe = Instantiate (mPointEffectRef, position, Quaternion.identity) as PointEffect;
+		PointEffect pe = Instantiate (mPointEffectRef, position, Quaternion.identity);
 		pe.setColor (color);
 	}
 
 
 	public void instanciateSlowEffect(){
-		SlowEffect effect = Instantiate (mSlowEffect) as SlowEffect;
+		Instantiate (mSlowEffect);
 	}
 
 	public void startZoomEffect(Vector3 position){

@@ -62,7 +62,7 @@ public class EnemyLauncher : MonoBehaviour {
 		if (mMaxEnemies == mSpawnedEnemies.Count || mfreeWaypoints.Count == 0) {
 			return;
 		}
-		GameObject go = Instantiate (mEnemyPrefab, transform.position, Quaternion.identity) as GameObject;
+		GameObject go = Instantiate (mEnemyPrefab, transform.position, Quaternion.identity);
 		PatrolBetweenTwoPoints patrol = go.GetComponent<PatrolBetweenTwoPoints> ();
 		// The waypoint is taken out of the free list so no two living enemies share one; it comes
 		// back when that enemy is removed.

@@ -102,7 +102,7 @@ public class LifeControler : MonoBehaviour
 	}
 
 	public void resetLife(){
-		mHPCur = mHPCur = mHPMax;
+		mHPCur = mHPMax;
 		mPlayer.mDisplayContainer.SetMainColor (Color.white);
 		mHealthBar.setTarget ((float)mHPCur / (float)mHPMax);
 	}

@@ -174,11 +174,9 @@ public class Player : MonoBehaviour {
 		Vector3 pos =mDamageHitbox.transform.position;
 		CapsuleCollider2D coll = mDamageHitbox.GetComponent<CapsuleCollider2D> ();
 
-		float height;
-		height = coll.size.y;
+		float height = coll.size.y;
 
-		float width;
-		width = coll.size.x;
+		float width = coll.size.x;
 
 		bool isInX = position.x > pos.x - (width/2f) && position.x < pos.x + (width/2f);
 

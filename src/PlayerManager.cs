@@ -81,7 +81,7 @@ public class PlayerManager : MonoBehaviour {
                 //Enable new player
                 MojoGameManager.sGameManager.StartGame();
                     
-                    GameObject newPlayer = (GameObject)Instantiate(mPlayerPrefab);
+                    GameObject newPlayer = Instantiate(mPlayerPrefab);
                     // Spawn point chosen by join count, so at most mSpawnPoints.Length players can
                     // join.
                     newPlayer.transform.position = mSpawnPoints[PLAYER_LIST.Count].position;
